@@ -158,7 +158,7 @@ namespace MeldaRix
         /// </summary>
         static void Application_ItemSend(object Item, ref bool Cancel)
         {
-            string whereToStoreStuff = CommonTools.MDBLocatie() + @"Special\Emails\";
+            string whereToStoreStuff = CommonDLL.MDBLocatie() + @"Special\Emails\";
             string subject = mailItem.Subject;
             if (string.IsNullOrEmpty(subject))
             { subject = "Geen onderwerp"; }

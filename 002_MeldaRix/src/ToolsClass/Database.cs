@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using MeldaRix;
+using NorteBex;
 using System.Data.Odbc;
 using MySql.Data.MySqlClient;
 
@@ -23,7 +23,7 @@ namespace ToolsClass
         /// Built on first use of this class, even when MariaDB is active. Folder and file name are
         /// joined with nothing between them, so the stored folder must end with a path separator.
         /// </summary>
-        public static OdbcConnection AccessCon = new OdbcConnection("Driver={Microsoft Access Driver (*.mdb)};DBQ=" + CommonTools.MDBLocatie() + CommonTools.MDBNaam());
+        public static OdbcConnection AccessCon = new OdbcConnection("Driver={Microsoft Access Driver (*.mdb)};DBQ=" + CommonDLL.MDBLocatie() + CommonDLL.MDBNaam());
         public static OdbcCommand Accesscmd = new OdbcCommand();
 
         #region Maria DB
@@ -45,11 +45,11 @@ namespace ToolsClass
         /// </summary>
         public static  bool LoadMariaDBini()
         {
-            if (File.Exists(CommonTools.MDBLocatie() + "ZENVOBEXSettings.ini"))
+            if (File.Exists(CommonDLL.MDBLocatie() + "ZENVOBEXSettings.ini"))
             {
                 try
                 {
-                    IniFile MyIni = new IniFile(CommonTools.MDBLocatie() + "ZENVOBEXSettings.ini");
+                    IniFileDLL MyIni = new IniFileDLL(CommonDLL.MDBLocatie() + "ZENVOBEXSettings.ini");
                     MariaDBServer = MyIni.Read("Server", "MariaDB");
                     MariaDBdatabase = MyIni.Read("Database", "MariaDB");
                     MariaDBPoort = MyIni.Read("Poort", "MariaDB");

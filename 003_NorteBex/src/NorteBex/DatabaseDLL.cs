@@ -14,6 +14,14 @@ namespace NorteBex
     public class DatabaseDLL
     {
         /// <summary>
+        /// Field numbers, counted from 1, of a treatment type row as SaveSoorten writes it.
+        /// </summary>
+        public enum BehSoort
+        {
+            Unieke_ID = 1, Volgorde, Actief, IsBeh, Lces, Lang, Kleur, Kleur_Tekst, Kleur_Brush, Kleur_BrushSterkte, DefaultTijd
+        }
+
+        /// <summary>
         /// When true, the settings read and write calls go to MariaDB instead of Access.
         /// </summary>
         public static bool MariaDBActive = false;

@@ -7,9 +7,9 @@ using System.IO;
 using System.Drawing;
 using System.Data.Odbc;
 
-namespace MeldaRix
+namespace NorteBex
 {
-    class CommonTools
+    public class CommonDLL
     {
         public static string MDBLocatie()
         {
@@ -104,7 +104,39 @@ namespace MeldaRix
             return items[position - 1];
         }
 
-        bool IsFileNameCorrect(string fileName)
+        /// <summary>
+        /// Rows are split by '|', fields in a row by '^', both 1-based: "a^b|c", 2, 1 gives "b".
+        /// A row past the last one, or any row of an empty list, gives null; a field missing from
+        /// an existing row gives Default.
+        /// </summary>
+        public static string GetListValue(string list, int field, int row, string Default = "")
+        {
+            if (string.IsNullOrEmpty(list)) return null;
+            string[] rijen = list.Split('|');
+            if (row > rijen.Length) return null;
+            string[] velden = rijen[row - 1].Split('^');
+            return field > velden.Length ? Default : velden[field - 1];
+        }
+
+        /// <summary>
+        /// Creates HKCU\SOFTWARE\Locatie if needed and stores Waarde as a string value. Any failure
+        /// is reported only as false.
+        /// </summary>
+        public static bool SchrijfReg(string Locatie, string Sleutel, string Waarde)
+        {
+            try
+            {
+                RegistryKey regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\" + Locatie + "\\");
+                regKey.SetValue(Sleutel, Waarde, RegistryValueKind.String);
+            }
+            catch
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public static bool IsFileNameCorrect(string fileName)
         {
             // Only the name part is checked; directory characters are ignored.
             fileName = Path.GetFileName(fileName);

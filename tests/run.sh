@@ -1,0 +1,15 @@
+#!/bin/bash
+# Builds everything, then runs all tests with a HOME of their own (Mono keeps the registry and the
+# certificate stores there), under Xvfb when no display is set. Needs stubs/setup.sh and
+# stubs/mariadb.sh to have run.
+set -e
+cd "$(dirname "$0")/.."
+dotnet build All.slnx
+export DOTNET_CLI_HOME=${DOTNET_CLI_HOME:-$HOME} NUGET_PACKAGES=${NUGET_PACKAGES:-$HOME/.nuget/packages}
+export HOME=$(mktemp -d)
+trap 'rm -rf "$HOME"; [ -z "$XVFB" ] || kill $XVFB' EXIT
+if [ -z "$DISPLAY" ]; then
+    Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 & XVFB=$!
+    export DISPLAY=:97
+fi
+dotnet test All.slnx --no-build "$@"
