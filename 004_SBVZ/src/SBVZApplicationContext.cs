@@ -585,10 +585,10 @@ namespace SBVZ
             else
             {
                 meld("Controle middels Timer " + ZENVOBEXLokaal);
-                // DispatcherTimer ticks on the thread that created it, the same thread that runs
-                // the menu handlers.
-                System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
-                timer.Interval = new TimeSpan(0, 0, 0, 0, 400);  // 400 ms
+                // The WinForms timer ticks on the thread that runs the message loop, the same
+                // thread that runs the menu handlers.
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                timer.Interval = 400;  // 400 ms
                 timer.Tick += Each_Tick;
                 timer.Start();
             }

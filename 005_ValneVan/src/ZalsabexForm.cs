@@ -1,8 +1,8 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using ValneVan.JSONZalsabexOBJ;
-using ValneVan.JSONZorgSomOBJ;
+using static ValneVan.JSONZalsabexOBJ;
+using static ValneVan.JSONZorgSomOBJ;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

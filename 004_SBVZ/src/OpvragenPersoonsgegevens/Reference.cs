@@ -44,3 +44,78 @@ namespace SBVZ.OpvragenPersoonsgegevens {
         }
     }
 }
+
+namespace SBVZ.OpvragenPersoonsgegevens
+{
+    // The service's message types, with only the members that SBVZ reads and writes.
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class OpvragenPersoonsgegevensVraagBericht
+    {
+        public OpvragenPersoonsgegevensVraagType Vraag { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class OpvragenPersoonsgegevensVraagType
+    {
+        public string BSN { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class OpvragenPersoonsgegevensAntwoordBericht
+    {
+        public string Resultaat { get; set; }
+        [System.Xml.Serialization.XmlElementAttribute("Melding")]
+        public Melding[] Melding { get; set; }
+        public AntwoordType Antwoord { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class Melding
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Code { get; set; }
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class AntwoordType
+    {
+        public AntwoordTypeAdres Adres { get; set; }
+        public AntwoordTypePersoon Persoon { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class AntwoordTypeAdres
+    {
+        public Gegeven Straatnaam { get; set; }
+        public Gegeven Huisnummer { get; set; }
+        public Gegeven Huisletter { get; set; }
+        public Gegeven Postcode { get; set; }
+        public string Woonplaatsnaam { get; set; }
+        public Gegeven GemeenteVanInschrijving { get; set; }
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class AntwoordTypePersoon
+    {
+        public string BSN { get; set; }
+        public Gegeven Geboortedatum { get; set; }
+        public Gegeven Voorletter { get; set; }
+        public Gegeven VoorvoegselGeslachtsnaam { get; set; }
+        public Gegeven Geslachtsnaam { get; set; }
+        public Gegeven Geslachtsaanduiding { get; set; }
+        public Gegeven Voornamen { get; set; }
+    }
+
+    /// <summary>
+    /// A field of the answer whose text is its value.
+    /// </summary>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://CIBG.SBV.Interface.XIS.Webservice/mrt21")]
+    public class Gegeven
+    {
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public string Value { get; set; }
+    }
+}
