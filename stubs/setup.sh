@@ -4,7 +4,7 @@
 # "Driver={Microsoft Access Driver (*.mdb)};DBQ=..." opens an SQLite file here (there is no
 # Access engine on Linux). Safe to run twice; works on x86 and Arm.
 set -e
-PAKKETTEN="mono-complete xvfb xauth unixodbc libsqliteodbc sqlite3 mariadb-server imagemagick icewm xdotool openssl curl ca-certificates-mono"
+PAKKETTEN="mono-complete xvfb xauth unixodbc libsqliteodbc sqlite3 mariadb-server imagemagick icewm xdotool openssl curl xclip tesseract-ocr ca-certificates-mono"
 ONTBREEKT=""
 for p in $PAKKETTEN; do dpkg -s "$p" >/dev/null 2>&1 || ONTBREEKT="$ONTBREEKT $p"; done
 if [ -n "$ONTBREEKT" ]; then

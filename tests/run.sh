@@ -7,9 +7,11 @@ cd "$(dirname "$0")/.."
 dotnet build All.slnx
 export DOTNET_CLI_HOME=${DOTNET_CLI_HOME:-$HOME} NUGET_PACKAGES=${NUGET_PACKAGES:-$HOME/.nuget/packages}
 export HOME=$(mktemp -d)
-trap 'rm -rf "$HOME"; [ -z "$XVFB" ] || kill $XVFB' EXIT
+trap 'rm -rf "$HOME"; [ -z "$XVFB" ] || kill $XVFB $ICEWM' EXIT
 if [ -z "$DISPLAY" ]; then
     Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 & XVFB=$!
     export DISPLAY=:97
+    sleep 1
+    icewm >/dev/null 2>&1 & ICEWM=$!   # a window manager with a tray for SBVZ's NotifyIcon
 fi
 dotnet test All.slnx --no-build "$@"
