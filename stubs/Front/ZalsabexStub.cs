@@ -28,7 +28,7 @@ namespace Front
                 long bedrag = (long)t["quantity"] * (long)t["unitPrice"] + (long)t["technicalCosts"];
                 totaal += bedrag;
                 techniek += (long)t["technicalCosts"];
-                regels.Add(t["product"]["productCode"] + " element " + (t["elementNumber"] ?? "-") + " aantal " + t["quantity"] +
+                regels.Add(t["product"]["productCode"] + " element " + ((string)t["elementNumber"] ?? "-") + " aantal " + t["quantity"] +
                            " a " + Euro((long)t["unitPrice"]) + " techniek " + Euro((long)t["technicalCosts"]) + " = " + Euro(bedrag) +
                            ((bool)t["done"] ? " (gedeclareerd)" : ""));
             }

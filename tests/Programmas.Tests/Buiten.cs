@@ -56,7 +56,11 @@ namespace Programmas.Tests
         {
             string home = Tijdelijk("home");
             if (metCerts) Voer(null, "bash", Repo + "/stubs/certs.sh", Certs, home);
-            else Directory.CreateDirectory(Path.Combine(home, ".config/.mono/certs/MY"));
+            else
+            {
+                Directory.CreateDirectory(Path.Combine(home, ".config/.mono/certs/MY"));
+                Voer(home, "cert-sync", "--quiet", "--user", Path.Combine(Certs, "server-ca.crt"));
+            }
             Voer(home, "bash", Repo + "/stubs/data.sh", Path.Combine(home, "data"));
             return home;
         }
@@ -90,11 +94,16 @@ namespace Programmas.Tests
             psi.EnvironmentVariables["HOME"] = home;
             psi.EnvironmentVariables["http_proxy"] = Proxy;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            psi.EnvironmentVariables["PATH"] = Repo + "/stubs/bin:" + Environment.GetEnvironmentVariable("PATH");
-            psi.EnvironmentVariables["ZENVOBEX_CERTS"] = Certs;
-            psi.EnvironmentVariables["XDG_OPEN_UIT"] = Path.Combine(home, "browser.html");
             psi.WorkingDirectory = home;
             return Process.Start(psi);
+        }
+
+        /// <summary>
+        /// A page of a stand-in service, fetched through the front.
+        /// </summary>
+        public string Haal(string url)
+        {
+            return Voer(null, "curl", "-s", "--proxy", Proxy, "--cacert", Path.Combine(Certs, "server-ca.crt"), url);
         }
 
         public static void Wacht(Func<bool> voorwaarde, string wat, int seconden = 60)
@@ -151,7 +160,8 @@ namespace Programmas.Tests
 
         public static void WachtOpTekst(string tekst)
         {
-            Wacht(() => Scherm().Contains(tekst), "tekst " + tekst);
+            // OCR often loses a full stop, so stops do not count.
+            Wacht(() => Scherm().Replace(".", "").Contains(tekst.Replace(".", "")), "tekst " + tekst);
         }
 
         /// <summary>
