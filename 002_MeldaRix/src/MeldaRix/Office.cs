@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Microsoft.Office.Interop;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Word = Microsoft.Office.Interop.Word;
-using Microsoft.Office.Core;
+using NorteBex;
 
 namespace MeldaRix
 {
@@ -62,6 +62,49 @@ namespace MeldaRix
                 ((Microsoft.Office.Interop.Word._Document)oDoc).SaveAs2(bestand, Word.WdSaveFormat.wdFormatRTF, ref missing, ref missing, ref missing, ref missing, ref isReadOnly, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,ref missing);
                 oDoc.Close(ref missing, ref missing, ref missing);
             }
+        }
+
+        /// <summary>
+        /// Makes an e-mail from the template: its text as the body, with every parameter key
+        /// replaced by its value, and its name as the subject. Sending files the mail; closing it
+        /// ends the tool.
+        /// </summary>
+        public static void MaakEmail(string bestand)
+        {
+            OutlookApp = new Outlook.Application();
+            mailItem = (Outlook.MailItem)OutlookApp.CreateItem(Outlook.OlItemType.olMailItem);
+            RichTextBox sjabloon = new RichTextBox();
+            sjabloon.LoadFile(bestand, RichTextBoxStreamType.RichText);
+            string tekst = sjabloon.Text;
+            foreach (KeyValuePair<string, string> parameter in FormMain.dparameters)
+            {
+                tekst = FindAndReplaceEmail(tekst, parameter.Key, parameter.Value);
+            }
+            mailItem.Body = tekst;
+            mailItem.Subject = Path.GetFileNameWithoutExtension(bestand);
+            OutlookApp.ItemSend += Application_ItemSend;
+            ((Outlook.ItemEvents_10_Event)mailItem).Close += Application_CloseItem;
+            myInspector = mailItem.GetInspector;
+            ((Outlook.InspectorEvents_10_Event)myInspector).Close += Application_CloseItem;
+            mailItem.Display(false);
+        }
+
+        /// <summary>
+        /// Opens the template in Word as a new document and replaces every parameter key by its
+        /// value. Closing the document ends the tool.
+        /// </summary>
+        public static void MaakBrief(string bestand)
+        {
+            wordApp = new Word.Application();
+            wordApp.Visible = true;
+            object sjabloon = bestand;
+            document = wordApp.Documents.Add(ref sjabloon, ref missing, ref missing, ref missing);
+            foreach (KeyValuePair<string, string> parameter in FormMain.dparameters)
+            {
+                FindAndReplace(wordApp, parameter.Key, parameter.Value);
+            }
+            wordApp.DocumentBeforeClose += CloseWord;
+            wordApp.Activate();
         }
 
         /// <summary>
