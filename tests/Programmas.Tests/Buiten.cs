@@ -169,9 +169,17 @@ namespace Programmas.Tests
         /// </summary>
         public static string Klembord(string venster)
         {
-            Xdo("key", "--window", venster, "ctrl+a", "ctrl+c");
-            Thread.Sleep(500);
-            return Voer(null, "xclip", "-o", "-selection", "clipboard");
+            Voer(null, "bash", "-c", "printf - | xclip -selection clipboard >/dev/null 2>&1");
+            string tekst = "-";
+            Wacht(() =>
+            {
+                Xdo("windowactivate", "--sync", venster);
+                Xdo("key", "--window", venster, "ctrl+a", "ctrl+c");
+                Thread.Sleep(300);
+                tekst = Voer(null, "xclip", "-o", "-selection", "clipboard");
+                return tekst != "-" && tekst != "";
+            }, "klembord");
+            return tekst;
         }
 
         public static void Stop(Process p)

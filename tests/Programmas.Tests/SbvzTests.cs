@@ -160,7 +160,7 @@ namespace Programmas.Tests
                 TrayMenu(1);
                 string serial = Venster("Serial");
                 Xdo("key", "--window", serial, "ctrl+a");
-                Xdo("type", "--window", serial, "AB77F");
+                Xdo("type", "--delay", "80", "--window", serial, "AB77F");
                 Xdo("key", "--window", serial, "Return");
                 Wacht(() => Voer(home, "csharp", "-e", "print(Microsoft.Win32.Registry.GetValue(@\"HKEY_CURRENT_USER\\SOFTWARE\\SBVZ\", \"CertSerial\", \"\"));").Trim() == "77F", "CertSerial");
 

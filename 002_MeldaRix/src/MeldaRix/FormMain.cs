@@ -151,7 +151,7 @@ namespace MeldaRix
             {
                 if (kies.ShowDialog() != DialogResult.OK) return;
                 Office.AddBijlage(kies.FileName, true);
-                lstBijlagen.Items.Add(kies.FileName);
+                lstBijlagen.SelectedIndex = lstBijlagen.Items.Add(kies.FileName);
             }
         }
 
