@@ -7,7 +7,7 @@ cd "$(dirname "$0")/.."
 dotnet build All.slnx
 export DOTNET_CLI_HOME=${DOTNET_CLI_HOME:-$HOME} NUGET_PACKAGES=${NUGET_PACKAGES:-$HOME/.nuget/packages}
 export HOME=$(mktemp -d)
-trap 'rm -rf "$HOME"; [ -z "$XVFB" ] || kill $XVFB $ICEWM' EXIT
+trap 'rm -rf "$HOME"; [ -z "$XVFB" ] || kill $XVFB $ICEWM 2>/dev/null' EXIT
 if [ -z "$DISPLAY" ]; then
     Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 & XVFB=$!
     export DISPLAY=:97
