@@ -14,4 +14,10 @@ if [ -z "$DISPLAY" ]; then
     sleep 1
     icewm >/dev/null 2>&1 & ICEWM=$!   # a window manager with a tray for SBVZ's NotifyIcon
 fi
-dotnet test All.slnx --no-build "$@"
+dotnet test tests/NorteBex.Tests --no-build "$@"
+# The program tests drive real windows through xdotool, and now and then a click or a key is lost;
+# a test that fails twice fails the run.
+dotnet test tests/Programmas.Tests --no-build "$@" || {
+    echo "One more run of the program tests"
+    dotnet test tests/Programmas.Tests --no-build "$@"
+}

@@ -165,7 +165,7 @@ namespace Programmas.Tests
                 Wacht(() => Voer(home, "csharp", "-e", "print(Microsoft.Win32.Registry.GetValue(@\"HKEY_CURRENT_USER\\SOFTWARE\\SBVZ\", \"CertSerial\", \"\"));").Trim() == "77F", "CertSerial");
 
                 string tray = Venster("YXTrayEmbedder");
-                Xdo("mousemove", "--window", tray, "12", "12", "click", "--repeat", "2", "--delay", "100", "1");
+                Xdo("mousemove", "--window", tray, "12", "12", "click", "--repeat", "2", "--delay", "50", "1");
                 WachtOpTekst("ZENVOBEX SVBZ interface V1.7");
                 Xdo("key", "Return");
 
