@@ -13,9 +13,16 @@ mkdir -p "$DIR" && cd "$DIR"
 maak_ca() { # name subject
     [ -f "$1.crt" ] || openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -keyout "$1.key" -out "$1.crt" -subj "$2" 2>/dev/null
 }
+volle_sleutel() { # key: Mono refuses a key whose private values are not all at full length
+    openssl rsa -in "$1" -noout -text | awk '/^[^ ]/ { v = $1; next } { gsub(/[ :]/, ""); h[v] = h[v] $0 }
+        END { for (v in h) { sub(/^(00)+/, "", h[v]); l[v] = length(h[v]) / 2 }; n = l["modulus:"]
+              exit !(l["privateExponent:"] == n && l["prime1:"] == n / 2 && l["prime2:"] == n / 2 &&
+                     l["exponent1:"] == n / 2 && l["exponent2:"] == n / 2 && l["coefficient:"] == n / 2) }'
+}
 maak_cert() { # name subject ca [extensions]
     [ -f "$1.crt" ] && return
-    openssl req -newkey rsa:2048 -nodes -keyout "$1.key" -out "$1.csr" -subj "$2" 2>/dev/null
+    until openssl genrsa -out "$1.key" 2048 2>/dev/null && volle_sleutel "$1.key"; do :; done
+    openssl req -new -key "$1.key" -out "$1.csr" -subj "$2" 2>/dev/null
     printf '%s\n' "${4:-basicConstraints=CA:FALSE}" > "$1.ext"
     openssl x509 -req -in "$1.csr" -CA "$3.crt" -CAkey "$3.key" -CAcreateserial -days 3650 -out "$1.crt" -extfile "$1.ext" 2>/dev/null
     openssl pkcs12 -export -in "$1.crt" -inkey "$1.key" -out "$1.pfx" -passout pass:test \
