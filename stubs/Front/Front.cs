@@ -2,7 +2,7 @@
 // Mono at it through http_proxy: it takes "CONNECT host:443", answers "200 Connection
 // established", does the TLS handshake itself with a server certificate for the three hosts (made
 // by stubs/certs.sh), asks for the client certificate and checks it against the test CA that the
-// host needs, reads the HTTP request and hands it by host name to the service stand-ins. Each
+// host needs, reads one HTTP request and hands it by host name to the service stand-ins. Each
 // request that reaches a stand-in is also written to the log folder.
 //
 // Usage: mono Front.exe CERTDIR LOGDIR REGISTER
@@ -97,8 +97,10 @@ namespace Front
                     X509Certificate2 klantCert = null;
                     var tls = new SslStream(net, false, (a, cert, c, f) => { if (cert != null) klantCert = new X509Certificate2(cert); return true; });
                     tls.AuthenticateAsServer(ServerCert, NodigeCA[host] != null, SslProtocols.Tls12, false);
+                    // One request a connection: on a reused one, Mono's WCF client, called on SBVZ's
+                    // WinForms thread, now and then never takes in the answer and times out.
                     Verzoek v;
-                    while ((v = LeesVerzoek(tls, host)) != null)
+                    if ((v = LeesVerzoek(tls, host)) != null)
                     {
                         Antwoord a;
                         if (NodigeCA[host] != null && !UitgegevenDoor(klantCert, NodigeCA[host]))
@@ -156,7 +158,7 @@ namespace Front
         static void Schrijf(Stream s, Antwoord a)
         {
             string kop = "HTTP/1.1 " + a.Status + " " + (a.Status == 200 ? "OK" : "Fout") + "\r\nContent-Type: " + a.Soort +
-                         "\r\nContent-Length: " + a.Inhoud.Length + "\r\n\r\n";
+                         "\r\nContent-Length: " + a.Inhoud.Length + "\r\nConnection: close\r\n\r\n";
             byte[] k = Encoding.ASCII.GetBytes(kop);
             s.Write(k, 0, k.Length);
             s.Write(a.Inhoud, 0, a.Inhoud.Length);
