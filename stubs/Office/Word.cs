@@ -33,7 +33,8 @@ namespace Microsoft.Office.Interop.Word
         public void Activate()
         {
             if (Actief?.Venster == null) return;
-            Actief.Venster.SetBounds(Left, Top, Width, Actief.Venster.Height);
+            // Word keeps its own size and place when the caller set no width.
+            if (Width > 0) Actief.Venster.SetBounds(Left, Top, Width, Actief.Venster.Height);
             Actief.Venster.Activate();
         }
 
