@@ -82,7 +82,8 @@ namespace Programmas.Tests
                 string hoofd = Venster("MeldaRix");
                 Toets(hoofd, "alt+k");
                 Typ(Venster("Sjabloon kopi"), "Kopie");
-                Wacht(() => File.Exists(Path.Combine(map, "Kopie.rtf")), "kopie");
+                // File.Copy makes the file before it writes it.
+                Wacht(() => File.Exists(Path.Combine(map, "Kopie.rtf")) && File.ReadAllText(Path.Combine(map, "Kopie.rtf")) != "", "kopie");
                 Assert.Equal(Sjabloon, File.ReadAllText(Path.Combine(map, "Kopie.rtf")));
                 Toets(hoofd, "alt+h");
                 Typ(Venster("Sjabloon hernoemen"), "Hernoemd");
