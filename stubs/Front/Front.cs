@@ -99,8 +99,8 @@ namespace Front
                     tls.AuthenticateAsServer(ServerCert, NodigeCA[host] != null, SslProtocols.Tls12, false);
                     // One request a connection: on a reused one, Mono's WCF client, called on SBVZ's
                     // WinForms thread, now and then never takes in the answer and times out.
-                    Verzoek v;
-                    if ((v = LeesVerzoek(tls, host)) != null)
+                    Verzoek v = LeesVerzoek(tls, host);
+                    if (v != null)
                     {
                         Antwoord a;
                         if (NodigeCA[host] != null && !UitgegevenDoor(klantCert, NodigeCA[host]))

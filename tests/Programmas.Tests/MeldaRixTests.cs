@@ -82,13 +82,14 @@ namespace Programmas.Tests
                 string hoofd = Venster("MeldaRix");
                 Toets(hoofd, "alt+k");
                 Typ(Venster("Sjabloon kopi"), "Kopie");
+                string kopie = Path.Combine(map, "Kopie.rtf");
                 // File.Copy makes the file before it writes it.
-                Wacht(() => File.Exists(Path.Combine(map, "Kopie.rtf")) && File.ReadAllText(Path.Combine(map, "Kopie.rtf")) != "", "kopie");
-                Assert.Equal(Sjabloon, File.ReadAllText(Path.Combine(map, "Kopie.rtf")));
+                Wacht(() => File.Exists(kopie) && File.ReadAllText(kopie) != "", "kopie");
+                Assert.Equal(Sjabloon, File.ReadAllText(kopie));
                 Toets(hoofd, "alt+h");
                 Typ(Venster("Sjabloon hernoemen"), "Hernoemd");
                 Wacht(() => File.Exists(Path.Combine(map, "Hernoemd.rtf")), "hernoemd");
-                Assert.False(File.Exists(Path.Combine(map, "Kopie.rtf")));
+                Assert.False(File.Exists(kopie));
                 Toets(hoofd, "alt+b");
                 Assert.Contains("Uw nummer is PATID", Klembord(Venster("Hernoemd.rtf - Word")));
                 Toets(hoofd, "alt+b");
