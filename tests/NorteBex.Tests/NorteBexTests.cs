@@ -72,6 +72,11 @@ namespace NorteBex.Tests
             Assert.False(DatabaseDLL.ExsistTableFieldname("Notes", "Soort"));
             DatabaseDLL.MariaExecute("INSERT INTO Notes (patid, Kind, Note) VALUES (77, 2, 'hulp')");
             Assert.Equal("hulp", MariaWaarde("SELECT Note FROM Notes WHERE patid=77"));
+            // The connection logs in with the configured account.
+            string wachtwoord = DatabaseDLL.MariaDBPass;
+            DatabaseDLL.MariaDBPass = "fout";
+            try { Assert.False(DatabaseDLL.ConnectMaria()); }
+            finally { DatabaseDLL.MariaDBPass = wachtwoord; Assert.True(DatabaseDLL.ConnectMaria()); }
         }
 
         [Fact]
@@ -87,6 +92,9 @@ namespace NorteBex.Tests
                 Assert.Equal("C;", r["HisrecV2"].ToString());
             }
             Assert.Equal(1, DatabaseDLL.AccessAantalRec("Historie", "WHERE HPatNr=7"));
+            // A patient without a Historie row gets one.
+            Assert.Equal("D;", DatabaseDLL.AddAccessHis(8, "D;"));
+            Assert.Equal(1, DatabaseDLL.AccessAantalRec("Historie", "WHERE HPatNr=8 AND HisrecV2='D;'"));
         }
 
         [Fact]
@@ -143,6 +151,7 @@ namespace NorteBex.Tests
             Assert.Equal(new[] { 15, 30, 45, 60, 75 }, mw.OASoort.DuurAantalPat.ToArray());
 
             mw.Dagen[5].actief = true;
+            mw.Dagen[0].vrijetijden[1].eind = DateTime.Parse("2040-01-01 13:30");
             mw.Dagen[5].vrijetijden = new List<vrijetijd> { new vrijetijd { begin = DateTime.Parse("2019-01-01 00:00"), eind = DateTime.Parse("2040-01-01 09:30") } };
             SaveDagen(mw, false);
             mw.OADagen[2].actief = true;
@@ -157,6 +166,9 @@ namespace NorteBex.Tests
             Assert.Single(mw.Dagen[5].vrijetijden);
             Assert.Equal(DateTime.Parse("2040-01-01 09:30"), mw.Dagen[5].vrijetijden[0].eind);
             Assert.Equal(3, mw.Dagen[0].vrijetijden.Count);
+            // Only Monday's lunch was changed.
+            Assert.Equal(DateTime.Parse("2040-01-01 13:30"), mw.Dagen[0].vrijetijden[1].eind);
+            Assert.Equal(DateTime.Parse("2040-01-01 13:00"), mw.Dagen[1].vrijetijden[1].eind);
             Assert.True(mw.OADagen[2].actief);
             Assert.False(mw.OADagen[3].actief);
             Assert.Equal(DateTime.Parse("2040-01-01 13:00"), mw.OADagen[2].vrijetijden[1].eind);

@@ -85,6 +85,7 @@ namespace NorteBex
             DialogResult dialogResult = form.ShowDialog();
             // Value is overwritten even on Cancel, so check the returned result.
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
 

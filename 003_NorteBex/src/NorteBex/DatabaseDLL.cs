@@ -29,8 +29,8 @@ namespace NorteBex
         public static string MariaDBServer = "";
         public static string MariaDBdatabase = "";
         public static string MariaDBPoort = "";
-        public static string MariaDBUser = "";
-        public static string MariaDBPass = "";
+        public static string MariaDBUser = "root";
+        public static string MariaDBPass = "<db-password>";
         public static OdbcCommand Accesscmd = new OdbcCommand();
         public static OdbcConnection AccessCon = new OdbcConnection(
             @"Driver={Microsoft Access Driver (*.mdb)};DBQ=" + CommonDLL.MDBLocatie() + CommonDLL.MDBNaam());
@@ -118,10 +118,10 @@ namespace NorteBex
 
         public static bool ConnectMaria()
         {
-            // Both connections share this string. Only server, database and port come from the
-            // settings file.
-            string connectstring = "SERVER=" + MariaDBServer + ";DATABASE=" + MariaDBdatabase + ";UID=root;PORT=" +
-                                   MariaDBPoort + ";PASSWORD=<db-password>;SslMode=none;";
+            // Both connections share this string. Server, database and port come from the
+            // settings file, user and password from MariaDBUser and MariaDBPass.
+            string connectstring = "SERVER=" + MariaDBServer + ";DATABASE=" + MariaDBdatabase + ";UID=" + MariaDBUser + ";PORT=" +
+                                   MariaDBPoort + ";PASSWORD=" + MariaDBPass + ";SslMode=Preferred;";
             MariaCon = new MySqlConnection(connectstring);
             MariaCon2 = new MySqlConnection(connectstring);
 
@@ -414,9 +414,16 @@ namespace NorteBex
                 // ODBC binds ? placeholders by position; the parameter name plays no part.
                 insert11.Parameters.Add("@HisrecV2", OdbcType.Text).Value = ToegevoegdeVerrichtingen;
                 // ExecuteReader runs the UPDATE; the empty reader is only disposed. AccessCon
-                // stays open.
+                // stays open. A patient without a Historie row gets one with the text.
                 using (OdbcDataReader reader11 = insert11.ExecuteReader())
                 {
+                    if (reader11.RecordsAffected == 0) { hisrecords = false; }
+                }
+                if (!hisrecords)
+                {
+                    insert11.CommandText = "INSERT INTO Historie (HisrecV2, HPatNr) VALUES (?, ?)";
+                    insert11.Parameters.Add("@HPatNr", OdbcType.Int).Value = PatID;
+                    insert11.ExecuteNonQuery();
                 }
             }
             return ToegevoegdeVerrichtingen;

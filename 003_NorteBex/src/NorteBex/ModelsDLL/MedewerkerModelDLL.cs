@@ -65,11 +65,11 @@ namespace NorteBex.ModelsDLL
                             Dagen[i].actief = false;
                         }
 
-                        // The same three block objects go into all seven days, so changing one
-                        // changes every day.
-                        Dagen[i].vrijetijden.Add(nightBlock);
-                        Dagen[i].vrijetijden.Add(lunchBreak);
-                        Dagen[i].vrijetijden.Add(nightEvening);
+                        // Each day gets its own copies of the three blocks, so changing one day
+                        // leaves the others as they are.
+                        Dagen[i].vrijetijden.Add(new vrijetijd { begin = nightBlock.begin, eind = nightBlock.eind });
+                        Dagen[i].vrijetijden.Add(new vrijetijd { begin = lunchBreak.begin, eind = lunchBreak.eind });
+                        Dagen[i].vrijetijden.Add(new vrijetijd { begin = nightEvening.begin, eind = nightEvening.eind });
                     }
             }
             else

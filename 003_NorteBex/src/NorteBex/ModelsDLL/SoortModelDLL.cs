@@ -211,15 +211,15 @@ namespace NorteBex.ModelsDLL
                     soort.BorderColor = (SolidColorBrush)new System.Windows.Media.BrushConverter().ConvertFrom(CommonDLL.GetListValue(strDBString, (int)DatabaseDLL.BehSoort.Kleur, i, "0"));
                     string strTemp = CommonDLL.GetListValue(strDBString, (int)DatabaseDLL.BehSoort.Kleur_Brush, i, "0");
                     // The stored strength is scaled by 2.1 and used as the alpha byte. Example: 20
-                    // gives 42, hex "2A", so "#E0E0E0" becomes "#2AE0E0". Values are clamped into
-                    // 20..245, and 0 leaves the colour unchanged.
+                    // gives 42, hex "2A", so "#E0E0E0" and "#FFE0E0E0" become "#2AE0E0E0". Values
+                    // are clamped into 20..245, and 0 leaves the colour unchanged.
                     int iColor = Convert.ToInt32(float.Parse(CommonDLL.GetListValue(strDBString, (int)DatabaseDLL.BehSoort.Kleur_BrushSterkte, i, "1")) * 2.1);
                     if (iColor != 0)
                     {
                         if (iColor > 250) iColor = 245;
                         if (iColor < 20) iColor = 20;
                         if (iColor != 0)
-                        { strTemp = "#" + iColor.ToString("X") + strTemp.Substring(3); }
+                        { strTemp = "#" + iColor.ToString("X") + strTemp.Substring(strTemp.Length - 6); }
                     }
                     soort.BackgroundColor = (SolidColorBrush)new System.Windows.Media.BrushConverter().ConvertFrom(strTemp);
                     // The border colour is rebuilt here from the raw colour field, replacing the
@@ -232,7 +232,7 @@ namespace NorteBex.ModelsDLL
                         if (iColor > 250) iColor = 245;
                         if (iColor < 20) iColor = 20;
                         if (iColor != 0)
-                        { strTemp = "#" + iColor.ToString("X") + strTemp.Substring(3); } //we gaan de eerste waarde veranderen
+                        { strTemp = "#" + iColor.ToString("X") + strTemp.Substring(strTemp.Length - 6); } //we gaan de eerste waarde veranderen
                     }
                     soort.BorderColor = (SolidColorBrush)new System.Windows.Media.BrushConverter().ConvertFrom(strTemp);
                     soort.DefaultTijd = int.Parse(CommonDLL.GetListValue(strDBString, (int)DatabaseDLL.BehSoort.DefaultTijd, i,"10"));
