@@ -141,7 +141,7 @@ namespace SBVZ
                 Security = { Mode = System.ServiceModel.BasicHttpSecurityMode.Transport, Transport = { ClientCredentialType = System.ServiceModel.HttpClientCredentialType.Certificate } }
             };
 
-            var endpoint = new System.ServiceModel.EndpointAddress("https://webservice.sbv-z.nl/cibg.sbv.interface.xis.webservice.mrt21/opvragenpersoonsgegevens.asmx");
+            var endpoint = new System.ServiceModel.EndpointAddress("https://webservice.sbv-z.nl/cibg.sbv.interface.xis.webservice.mrt21/opvragenverifieren.asmx");
             var OpvragenVerifieren = new SBVZ.OpvragenVerifieren.OpvragenVerifierenSoapClient(binding, endpoint);
             OpvragenVerifieren.ClientCredentials.ClientCertificate.Certificate = UZICert;
             return OpvragenVerifieren;
@@ -197,10 +197,11 @@ namespace SBVZ
         private void Initieer()
         {
             ZENVOBEXLokaal = (String)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\VB and VBA Program Settings\\ZENVOBEXWind!\\StartUp", "ZENVOBEXDataLokaal", "");
-            if (ZENVOBEXLokaal == "")
+            if (String.IsNullOrEmpty(ZENVOBEXLokaal))
             {
                 System.Windows.Forms.MessageBox.Show("Locatie van ZENVOBEX niet gevonden");
                 ExitThreadCore();
+                Environment.Exit(1);
             }
             else
             {
@@ -215,6 +216,7 @@ namespace SBVZ
             {
                 System.Windows.Forms.MessageBox.Show("Niet alle mappen voor de SBVZ koppeling bestaan of konden worden aangemaakt.");
                 ExitThreadCore();
+                Environment.Exit(1);
             }
             else
             {
@@ -637,18 +639,21 @@ namespace SBVZ
 
             DialogResult dialogResult = form.ShowDialog();
             value = textBox.Text;
+            form.Dispose();
             return dialogResult;
         }
 
         /// <summary>
         /// Stores the entered serial without its first two characters, for example "AB1234" becomes
-        /// "1234", then re-initialises and handles pending requests.
+        /// "1234", then re-initialises and handles pending requests. Cancel, or OK on the value shown,
+        /// keeps the stored serial.
         /// </summary>
         private void VoerSerialPas_Click(Object sender, EventArgs e)
         {
             CertSerial = LeesReg("SBVZ", "CertSerial", "");
             if (CertSerial == "") { CertSerial = "XXXX"; }
-            InputBox("Serial", "Geef het serialnummer van de pas", ref CertSerial);
+            String getoond = CertSerial;
+            if (InputBox("Serial", "Geef het serialnummer van de pas", ref CertSerial) != DialogResult.OK || CertSerial == getoond) { return; }
             // A two-character entry becomes empty. Shorter entries are stored as typed.
             if (CertSerial.Length >= 2)
             {

@@ -1,6 +1,7 @@
 // Stand-in for the SBV-Z web service: answers the SOAP requests OpvragenPersoonsgegevens (by BSN)
 // and OpvragenVerifieren (BSN, birth date, family name and sex compared with the register) from
-// a small register file (stubs/sbvz-register.txt).
+// a small register file (stubs/sbvz-register.txt). Each operation has its own service address
+// (.../opvragenverifieren.asmx, .../opvragenpersoonsgegevens.asmx); another address answers 404.
 using System.Collections.Generic;
 using System.IO;
 using System.Security;
@@ -31,6 +32,8 @@ namespace Front
             doc.LoadXml(v.Tekst);
             bool verifieren = doc.GetElementsByTagName("OpvragenVerifieren", NS).Count > 0;
             string operatie = verifieren ? "OpvragenVerifieren" : "OpvragenPersoonsgegevens";
+            if (!v.Pad.ToLowerInvariant().EndsWith("/" + operatie.ToLowerInvariant() + ".asmx"))
+                return new Antwoord(404, "text/plain; charset=utf-8", "Geen dienst " + operatie + " op " + v.Pad);
             string[] p;
             Register.TryGetValue(Veld(doc, "BSN"), out p);
             string resultaat, code, melding;

@@ -162,7 +162,12 @@ namespace Programmas.Tests
                 Xdo("key", "--window", serial, "ctrl+a");
                 Xdo("type", "--delay", "80", "--window", serial, "AB77F");
                 Xdo("key", "--window", serial, "Return");
-                Wacht(() => Voer(home, "csharp", "-e", "print(Microsoft.Win32.Registry.GetValue(@\"HKEY_CURRENT_USER\\SOFTWARE\\SBVZ\", \"CertSerial\", \"\"));").Trim() == "77F", "CertSerial");
+                string lees = "print(Microsoft.Win32.Registry.GetValue(@\"HKEY_CURRENT_USER\\SOFTWARE\\SBVZ\", \"CertSerial\", \"\"));";
+                Wacht(() => Voer(home, "csharp", "-e", lees).Trim() == "77F", "CertSerial");
+                // OK on the serial shown keeps it.
+                TrayMenu(1);
+                Xdo("key", "--window", Venster("Serial"), "Return");
+                Wacht(() => Xdo("search", "--onlyvisible", "--name", "Serial") == "", "serial dicht");
 
                 string tray = Venster("YXTrayEmbedder");
                 Xdo("mousemove", "--window", tray, "12", "12", "click", "--repeat", "2", "--delay", "50", "1");
@@ -171,6 +176,8 @@ namespace Programmas.Tests
 
                 TrayMenu(3);
                 Wacht(() => p.HasExited, "afsluiten");
+                // Checked last: Mono writes a registry change to disk some seconds later.
+                Assert.Equal("77F", Voer(home, "csharp", "-e", lees).Trim());
             }
             finally { Stop(p); }
         }
@@ -181,7 +188,13 @@ namespace Programmas.Tests
             string home = b.NieuweHome();
             Register(home, "Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@\"" + StartUp + "\", true).DeleteValue(\"ZENVOBEXDataLokaal\");");
             Process p = b.Start(Exe, home);
-            try { WachtOpTekst("Locatie van ZENVOBEX niet gevonden"); }
+            try
+            {
+                WachtOpTekst("Locatie van ZENVOBEX niet gevonden");
+                Xdo("key", "Return");
+                Wacht(() => p.HasExited, "einde SBVZ");
+                Assert.False(Directory.Exists(Path.Combine(home, "SBVZ")));
+            }
             finally { Stop(p); }
         }
     }
