@@ -169,12 +169,14 @@ namespace MeldaRix
             }
             else
             {
-                // Outlook attachment indices are 1-based.
+                // Outlook attachment indices are 1-based. After a removal the next attachment
+                // takes this index, so it is looked at again.
                 for (int schaap = 1; schaap <= mailItem.Attachments.Count; schaap++)
                 {
                     if(mailItem.Attachments[schaap].DisplayName==Path.GetFileName(fileName))
                     {
                         mailItem.Attachments.Remove(schaap);
+                        schaap--;
                     }
                 }
             }

@@ -122,7 +122,9 @@ namespace ToolsClass
         static string MariaLeesDBGegevens(int TaID, string Naam, string Default = "", string pc = "")
         {
             string Waarde = "";
-            // MariaCon must already exist from ConnectMaria.
+            // MariaCon must already exist from ConnectMaria. Closed first in case a failed call
+            // left it open.
+            MariaCon.Close();
             MariaCon.Open();
             MySqlCommand cmd = new MySqlCommand("SELECT value FROM `settings`  where name=@name AND mw=@mw AND pc=@pc", MariaCon);
             cmd.Parameters.AddWithValue("@name", Naam ?? "");
@@ -173,6 +175,7 @@ namespace ToolsClass
 
         static bool MariaSchrijfDBGegevens(int TaID, string Naam, string waarde, string pc = "")
        {
+            MariaCon.Close();
             MariaCon.Open();
             string sqlstr = "";
             sqlstr= "SELECT value FROM `settings`  where name=@name AND mw=@mw AND pc=@pc";
