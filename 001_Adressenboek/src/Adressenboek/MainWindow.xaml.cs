@@ -190,7 +190,7 @@ namespace Adressenboek
                         Query = "INSERT INTO Contacten (Naam, Email) VALUES ('" + naam + "', '" + email + "')";
                     }
                     DatabaseDLL.MariaExecute(Query);
-                    var current = new DataGridCellInfo(DataGridContacten.Items[DataGridContacten.SelectedIndex], DataGridContacten.Columns[0]);
+                    var current = new DataGridCellInfo(e.Row.Item, DataGridContacten.Columns[0]);
                     if (ctt.ID == 0)
                     {
                         // A new row keeps ID 0 until it is reloaded. Without this refresh, editing
@@ -279,13 +279,12 @@ namespace Adressenboek
             {
                 try
                 {
-                    // A failure to start the mail program is only written to the console, and the
-                    // window still closes.
+                    // A failure to start the mail program is shown, and the window still closes.
                     System.Diagnostics.Process.Start("mailto:" + ctt.Email);
                 }
                 catch (Exception ex)
                 {
-                    Console.WriteLine("Error: " + ex.Message);
+                    MessageBox.Show("Error: " + ex.Message);
                 }
             }
             else { CommonDLL.SchrijfReg("Contacten", "Email", ctt.Email); }
