@@ -413,8 +413,8 @@ namespace NorteBex
                 if (ToegevoegdeVerrichtingen == "") { ToegevoegdeVerrichtingen = " "; }
                 // ODBC binds ? placeholders by position; the parameter name plays no part.
                 insert11.Parameters.Add("@HisrecV2", OdbcType.Text).Value = ToegevoegdeVerrichtingen;
-                // ExecuteReader runs the UPDATE; the empty reader is only disposed. AccessCon
-                // stays open. A patient without a Historie row gets one with the text.
+                // ExecuteReader runs the UPDATE; its reader only tells how many rows changed.
+                // AccessCon stays open. A patient without a Historie row gets one with the text.
                 using (OdbcDataReader reader11 = insert11.ExecuteReader())
                 {
                     if (reader11.RecordsAffected == 0) { hisrecords = false; }
