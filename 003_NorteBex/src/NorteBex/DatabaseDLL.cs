@@ -325,8 +325,7 @@ namespace NorteBex
         public static bool MariaSchrijfDBGegevens(int TaID, string Naam, string waarde, string pc = "")
         {
             if (MariaCon2.State == ConnectionState.Closed) MariaCon2.Open();
-            string strcmd = "";
-            strcmd = "SELECT value FROM `settings`  where name='" + MariaEscape(Naam) + "' AND mw=" + TaID + " AND pc='" + MariaEscape(pc) + "'";
+            string strcmd = "SELECT value FROM `settings`  where name='" + MariaEscape(Naam) + "' AND mw=" + TaID + " AND pc='" + MariaEscape(pc) + "'";
             MySqlDataReader result = new MySqlCommand(strcmd, MariaCon2).ExecuteReader();
             if (result.HasRows)
             {
@@ -405,25 +404,25 @@ namespace NorteBex
             }
 
             string ToegevoegdeVerrichtingen = " ";
-            using (OdbcCommand insert11 =
+            using (OdbcCommand hisSchrijfCmd =
                 new OdbcCommand("UPDATE Historie SET HisrecV2=? WHERE HPatNr = " + PatID, AccessCon))
             {
                 ToegevoegdeVerrichtingen = OudeVerr + Verrichtingen;
                 // An empty result is stored as a single space, e.g. "" + "" gives " ".
                 if (ToegevoegdeVerrichtingen == "") { ToegevoegdeVerrichtingen = " "; }
                 // ODBC binds ? placeholders by position; the parameter name plays no part.
-                insert11.Parameters.Add("@HisrecV2", OdbcType.Text).Value = ToegevoegdeVerrichtingen;
+                hisSchrijfCmd.Parameters.Add("@HisrecV2", OdbcType.Text).Value = ToegevoegdeVerrichtingen;
                 // ExecuteReader runs the UPDATE; its reader only tells how many rows changed.
                 // AccessCon stays open. A patient without a Historie row gets one with the text.
-                using (OdbcDataReader reader11 = insert11.ExecuteReader())
+                using (OdbcDataReader hisSchrijfReader = hisSchrijfCmd.ExecuteReader())
                 {
-                    if (reader11.RecordsAffected == 0) { hisrecords = false; }
+                    if (hisSchrijfReader.RecordsAffected == 0) { hisrecords = false; }
                 }
                 if (!hisrecords)
                 {
-                    insert11.CommandText = "INSERT INTO Historie (HisrecV2, HPatNr) VALUES (?, ?)";
-                    insert11.Parameters.Add("@HPatNr", OdbcType.Int).Value = PatID;
-                    insert11.ExecuteNonQuery();
+                    hisSchrijfCmd.CommandText = "INSERT INTO Historie (HisrecV2, HPatNr) VALUES (?, ?)";
+                    hisSchrijfCmd.Parameters.Add("@HPatNr", OdbcType.Int).Value = PatID;
+                    hisSchrijfCmd.ExecuteNonQuery();
                 }
             }
             return ToegevoegdeVerrichtingen;
@@ -438,9 +437,8 @@ namespace NorteBex
         {
             // The delete always runs first, so this method leaves at most one row per patient.
             // AddUpdate false only removes.
-            string query = "";
             //First Remove:
-            query = "DELETE FROM afsprbev WHERE PatID=" + patID + ";";
+            string query = "DELETE FROM afsprbev WHERE PatID=" + patID + ";";
             if (AddUpdate)
             {
                 query += "INSERT INTO afsprbev (patid, dtMutatie) ";
