@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
-using Microsoft.Office.Interop;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Word = Microsoft.Office.Interop.Word;
 using NorteBex;
@@ -59,7 +58,7 @@ namespace MeldaRix
                 wordApp.Visible = false;
                 Word._Document oDoc = wordApp.Documents.Add(ref missing, ref missing, ref missing, ref missing);
 
-                ((Microsoft.Office.Interop.Word._Document)oDoc).SaveAs2(bestand, Word.WdSaveFormat.wdFormatRTF, ref missing, ref missing, ref missing, ref missing, ref isReadOnly, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,ref missing);
+                oDoc.SaveAs2(bestand, Word.WdSaveFormat.wdFormatRTF, ref missing, ref missing, ref missing, ref missing, ref isReadOnly, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,ref missing);
                 oDoc.Close(ref missing, ref missing, ref missing);
             }
         }
@@ -171,12 +170,12 @@ namespace MeldaRix
             {
                 // Outlook attachment indices are 1-based. After a removal the next attachment
                 // takes this index, so it is looked at again.
-                for (int schaap = 1; schaap <= mailItem.Attachments.Count; schaap++)
+                for (int index = 1; index <= mailItem.Attachments.Count; index++)
                 {
-                    if(mailItem.Attachments[schaap].DisplayName==Path.GetFileName(fileName))
+                    if(mailItem.Attachments[index].DisplayName==Path.GetFileName(fileName))
                     {
-                        mailItem.Attachments.Remove(schaap);
-                        schaap--;
+                        mailItem.Attachments.Remove(index);
+                        index--;
                     }
                 }
             }

@@ -23,9 +23,6 @@ namespace MeldaRix
             // A zero timeout means a second copy exits at once without any message.
             if (mutex.WaitOne(TimeSpan.Zero, true))
             {
-                Application.EnableVisualStyles();
-                 Application.SetCompatibleTextRenderingDefault(false);
-
                 // Exceptions escaping the main form are shown, then the program ends.
                 try
                 {

@@ -177,8 +177,7 @@ namespace ToolsClass
        {
             MariaCon.Close();
             MariaCon.Open();
-            string sqlstr = "";
-            sqlstr= "SELECT value FROM `settings`  where name=@name AND mw=@mw AND pc=@pc";
+            string sqlstr = "SELECT value FROM `settings`  where name=@name AND mw=@mw AND pc=@pc";
             MySqlCommand cmd = new MySqlCommand(sqlstr, MariaCon);
             cmd.Parameters.AddWithValue("@name", Naam ?? "");
             cmd.Parameters.AddWithValue("@mw", TaID);
@@ -204,7 +203,6 @@ namespace ToolsClass
             writeCmd.Parameters.AddWithValue("@mw", TaID);
             writeCmd.Parameters.AddWithValue("@pc", pc ?? "");
             writeCmd.ExecuteNonQuery();
-            MariaCon.Close();
             MariaCon.Close();
             return true;
         }
