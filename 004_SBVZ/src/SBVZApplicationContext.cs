@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
-using System.Timers;
 using SBVZ.OpvragenPersoonsgegevens;
 using SBVZ.OpvragenVerifieren;
 
@@ -99,13 +98,13 @@ namespace SBVZ
                 X509Store oStore = new X509Store("MY", StoreLocation.CurrentUser);
                 oStore.Open(OpenFlags.OpenExistingOnly);
                 // validOnly false, so only the validity period is checked, not the chain.
-                X509Certificate2Collection fcollection = (X509Certificate2Collection)oStore.Certificates.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
-                CertSerial = LeesReg("SBVZ", "CertSerial", "").ToString().ToUpper();
+                X509Certificate2Collection fcollection = oStore.Certificates.Find(X509FindType.FindByTimeValid, DateTime.Now, false);
+                CertSerial = LeesReg("SBVZ", "CertSerial", "").ToUpper();
                 if (CertSerial == "") { CertSerial = "XXXX"; }
                 String serial = "";
                 foreach (X509Certificate2 cert in fcollection)
                 {
-                    serial = cert.SerialNumber.ToString();
+                    serial = cert.SerialNumber;
                     if ((cert.Issuer.IndexOf("O=agentschap Centraal Informatiepunt Beroepen Gezondheidszorg") > 0) || serial.IndexOf(CertSerial) > 0)
                     {
                         certs.Add(cert);
@@ -156,9 +155,9 @@ namespace SBVZ
                 Security = { Mode = System.ServiceModel.BasicHttpSecurityMode.Transport, Transport = { ClientCredentialType = System.ServiceModel.HttpClientCredentialType.Certificate } }
             };
             var endpoint = new System.ServiceModel.EndpointAddress("https://webservice.sbv-z.nl/cibg.sbv.interface.xis.webservice.mrt21/opvragenpersoonsgegevens.asmx");
-            var OpvragenVerifieren = new SBVZ.OpvragenPersoonsgegevens.OpvragenPersoonsgegevensSoapClient(binding, endpoint);
-            OpvragenVerifieren.ClientCredentials.ClientCertificate.Certificate = UZICert;
-            return OpvragenVerifieren;
+            var OpvragenPersoonsgegevens = new SBVZ.OpvragenPersoonsgegevens.OpvragenPersoonsgegevensSoapClient(binding, endpoint);
+            OpvragenPersoonsgegevens.ClientCredentials.ClientCertificate.Certificate = UZICert;
+            return OpvragenPersoonsgegevens;
         }
 
         /// <summary>
@@ -664,7 +663,7 @@ namespace SBVZ
             HoofdLus();
 
         }
-        public void Each_Tick(Object o, EventArgs sender)
+        public void Each_Tick(Object sender, EventArgs e)
         {
             this.HoofdLus();
         }
