@@ -1,6 +1,5 @@
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 using static ValneVan.JSONZalsabexOBJ;
 using static ValneVan.JSONZorgSomOBJ;
 using System;
@@ -15,7 +14,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
-using static System.Windows.Forms.LinkLabel;
 
 namespace ValneVan
 {
@@ -531,18 +529,12 @@ namespace ValneVan
             JSONZalsabexOBJ.Root MainObject = new JSONZalsabexOBJ.Root();
             JSONZalsabexOBJ.Patient MainPatient = new JSONZalsabexOBJ.Patient();
             List<Transaction> Transactions = new List<Transaction>();
-            Transaction Transaction = null;
             TreatmentPlan TreatmentPlan = new TreatmentPlan();
-            PackageIdentifier PackageID = new PackageIdentifier();
-            Insurance Insurance = new Insurance();
             List<Insurance> Insurances = new List<Insurance>();
-            Product Product;
             Random random;
 
             string aanvullenduzovi;
             string hoofduzovi;
-            PackageIdentifier PackID = new PackageIdentifier();
-            PackageIdentifier PackID2;
 
             hoofduzovi = "";
             aanvullenduzovi = "";
@@ -736,7 +728,7 @@ namespace ValneVan
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Zorgsom geeft de volgende melding terug :\r\n" + ex.Message.ToString(), "Verzekering viewer foutmelding", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Zorgsom geeft de volgende melding terug :\r\n" + ex.Message, "Verzekering viewer foutmelding", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
             }
 
