@@ -6,8 +6,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using NorteBex;
 using MySql.Data.MySqlClient;
-using System.Data.SqlClient;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace Adressenboek
 {
@@ -85,17 +83,17 @@ namespace Adressenboek
             {
                 query = "SELECT * FROM Contacten ORDER BY Naam,Email";
             }
-            using (MySqlDataReader Xmlreader = DatabaseDLL.MariaExecuteReader(query))
+            using (MySqlDataReader reader = DatabaseDLL.MariaExecuteReader(query))
             {
-                if (Xmlreader.HasRows)
+                if (reader.HasRows)
                 {
-                    while (Xmlreader.Read())
+                    while (reader.Read())
                     {
                         cContact contact = new cContact();
                         // ID is declared NOT NULL in the table, so it is always present here.
-                        contact.ID = int.Parse(Xmlreader["ID"].ToString());
-                        contact.Naam = Xmlreader["Naam"].ToString();
-                        contact.Email = Xmlreader["Email"].ToString();
+                        contact.ID = int.Parse(reader["ID"].ToString());
+                        contact.Naam = reader["Naam"].ToString();
+                        contact.Email = reader["Email"].ToString();
                         DgContacten.Add(contact);
                     }
                 }
@@ -190,7 +188,6 @@ namespace Adressenboek
                         Query = "INSERT INTO Contacten (Naam, Email) VALUES ('" + naam + "', '" + email + "')";
                     }
                     DatabaseDLL.MariaExecute(Query);
-                    var current = new DataGridCellInfo(e.Row.Item, DataGridContacten.Columns[0]);
                     if (ctt.ID == 0)
                     {
                         // A new row keeps ID 0 until it is reloaded. Without this refresh, editing
