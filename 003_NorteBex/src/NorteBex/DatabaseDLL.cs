@@ -429,7 +429,7 @@ namespace NorteBex
         }
 
         /// <summary>
-        /// P28 Afspraakbifij/
+        /// Afspraakbifij/
         /// </summary>
         /// <param name="patID"></param>
         /// <param name="AddUpdate"></param>

@@ -146,7 +146,7 @@ namespace NorteBex.ModelsDLL
         }
 
         /// <summary>
-        /// P33 - 42 Afspraakopties / Soort / Medewerkers / Werkschema Afspraken..
+        /// Afspraakopties / Soort / Medewerkers / Werkschema Afspraken..
         /// </summary>
         /// <param name="MW"></param>
         public static void SaveDagen(Medewerker MW, bool OA)
@@ -248,7 +248,7 @@ namespace NorteBex.ModelsDLL
         }
 
         /// <summary>
-        /// P33 - 42 Afspraakopties / Soort / Medewerkers / Duur Afspraken..
+        /// Afspraakopties / Soort / Medewerkers / Duur Afspraken..
         /// </summary>
         /// <param name="MW"></param>
         public static void SaveOASoort(Medewerker MW)
@@ -266,7 +266,7 @@ namespace NorteBex.ModelsDLL
         }
 
         /// <summary>
-        /// P33 - 42 Afspraakopties / Soort / Medewerkers / Duur Afspraken..
+        /// Afspraakopties / Soort / Medewerkers / Duur Afspraken..
         /// </summary>
         /// <param name="mwID"></param>
         private static oaSoort LoadOASoort(int mwID)
